@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
+using System.Threading;
 using KNmSusceBD;
 using Xunit;
 
@@ -14,10 +15,19 @@ namespace KNmSusceBD.Tests
 
     public class KNmSusceTests : IClassFixture<Server>
     {
-        static KNmSusce Login(int port = 18523)
+        // Mono's net.tcp listener can lose a connection that arrives while it sets up its next
+        // accept, about 100 ms after the previous one; waiting first keeps clear of that window.
+        static KNmSusce Connect(int port = 18523)
         {
+            Thread.Sleep(500);
             KNmSusce server = new KNmSusce();
             server.Set_Appserver("localhost:" + port, "Pruebas");
+            return server;
+        }
+
+        static KNmSusce Login(int port = 18523)
+        {
+            KNmSusce server = Connect(port);
             object dataOut;
             string error;
             Assert.Equal(0, server.ProgramLogin(new object[] { "ana", "clave" }, out dataOut, out error));
@@ -129,8 +139,7 @@ namespace KNmSusceBD.Tests
         [Fact]
         public void RefusedLoginAnswersOneWithText()
         {
-            KNmSusce server = new KNmSusce();
-            server.Set_Appserver("localhost:18523", "Pruebas");
+            KNmSusce server = Connect();
             object dataOut;
             string error;
             Assert.Equal(1, server.ProgramLogin(new object[] { "" }, out dataOut, out error));
@@ -170,6 +179,7 @@ namespace KNmSusceBD.Tests
             KNmSusce server = Login(18524);
             host.Close();
             host = AppServer.AppServer.Open(18524, "Pruebas");
+            Thread.Sleep(500);
             int recs;
             object parameters = "", owner = null, dataOut;
             string error;
