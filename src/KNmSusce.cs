@@ -59,9 +59,9 @@ namespace KNmSusceBD
             // the login call does not reach the server.
             llLogin = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
 
-            // Only a result of 1 aborts the retry; a 0 returned from ProgramLogin's own
-            // communication or timeout handlers lets the caller retry on the new channel anyway.
-            if (llLogin == 1)
+            // A refused login (1) aborts the retry, as does ProgramLogin's own communication or
+            // timeout handler, which answers 0 with an output of 0 and the error text.
+            if (llLogin == 1 || g_data_out is int)
                 throw new COMException(g_Txterror);
         }
 
@@ -71,8 +71,9 @@ namespace KNmSusceBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Creates a new channel without closing the previous one; the old channel is simply
-            // dropped.
+            // The previous channel, possibly the dropped one, is aborted before the new one is made.
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new ServiceWrapper<IAppServerWcfContract>(valueA, valueB).Channel;
         }
 

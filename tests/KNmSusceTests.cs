@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using System.Threading;
@@ -39,6 +40,10 @@ namespace KNmSusceBD.Tests
         public void ConnectLoginAndDispose()
         {
             KNmSusce server = Login();
+            object previous = typeof(KNmSusce).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
+            Thread.Sleep(500);
+            server.Set_Appserver("localhost:18523", "Pruebas");
+            Assert.Equal(CommunicationState.Closed, ((ICommunicationObject)previous).State);
             server.Dispose();
             Assert.Throws<COMException>(() => server.BuscarFechaServidor());
         }
