@@ -12,7 +12,7 @@ namespace KNmSusceBD
     [System.Runtime.InteropServices.ComVisible(true)]
     public interface IKNmSusce
     {
-        void Set_Appserver(String valueA, String valueB);
+        void Set_Appserver(String pStServer, String pStService);
 
         /// <summary>
         /// Arrays are passed as object variants and cast to object[] by the implementation.

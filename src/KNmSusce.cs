@@ -40,8 +40,8 @@ namespace KNmSusceBD
         /// Endpoint arguments from the last Set_Appserver call, reused by InicializaServer to
         /// rebuild the channel.
         /// </summary>
-        string g_valueA;
-        string g_valueB;
+        string g_server;
+        string g_service;
 
 
         public KNmSusce()	{ }
@@ -51,7 +51,7 @@ namespace KNmSusceBD
         {
             // Order matters: the channel must be rebuilt before logging in, because the old
             // channel is faulted and the session is required by the contract.
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_server, g_service);
 
             int llLogin;
 
@@ -67,14 +67,14 @@ namespace KNmSusceBD
 
 
         // Set AppServer
-        public void Set_Appserver(String valueA, String valueB)
+        public void Set_Appserver(String pStServer, String pStService)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_server = pStServer;
+            g_service = pStService;
             // The previous channel, possibly the dropped one, is aborted before the new one is made.
             if (com != null)
                 ((IClientChannel)com).Abort();
-            com = new ServiceWrapper<IAppServerWcfContract>(valueA, valueB).Channel;
+            com = new ServiceWrapper<IAppServerWcfContract>(pStServer, pStService).Channel;
         }
 
 
