@@ -18,9 +18,7 @@ namespace KNmSusceBD
     [ClassInterface(ClassInterfaceType.AutoDual)]
     public class KNmSusce : IKNmSusce, IAppServer, IDisposable
     {
-        // El tiempo de inactividad ha sido superado, por favor ingrese nuevamente
-
-        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private string InactivityMessage = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         /// <summary>
         /// Replaced wholesale by Set_Appserver, including during a reconnect; any call before
@@ -213,7 +211,7 @@ namespace KNmSusceBD
                 return com.AS_DataRequest(ProviderName, lArrParam);
             }
             catch (TimeoutException e)
-            { throw new COMException(e.GetType().FullName + Message); }
+            { throw new COMException(e.GetType().FullName + InactivityMessage); }
             catch (Exception e)
             { throw new COMException(e.GetType().FullName + e.Message); }
         }
@@ -233,7 +231,7 @@ namespace KNmSusceBD
                 return com.AS_GetProviderNames();
             }
             catch (TimeoutException e)
-            { throw new COMException(e.GetType().FullName + Message); }
+            { throw new COMException(e.GetType().FullName + InactivityMessage); }
             catch (Exception e)
             { throw new COMException(e.GetType().FullName + e.Message); }
         }     
@@ -253,7 +251,7 @@ namespace KNmSusceBD
                 return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (TimeoutException e)
-            { throw new COMException(e.GetType().FullName + Message); }
+            { throw new COMException(e.GetType().FullName + InactivityMessage); }
             catch (Exception e)
             { throw new COMException(e.GetType().FullName + e.Message); }
         }
@@ -273,7 +271,7 @@ namespace KNmSusceBD
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (TimeoutException e)
-            { throw new COMException(e.GetType().FullName + Message); }
+            { throw new COMException(e.GetType().FullName + InactivityMessage); }
             catch (Exception e)
             { throw new COMException(e.GetType().FullName + e.Message); }
         }
@@ -292,7 +290,7 @@ namespace KNmSusceBD
             catch (System.ServiceModel.CommunicationException e)
             { throw new COMException(e.Message); }
             catch (TimeoutException e)
-            { throw new COMException(e.GetType().FullName + Message); }
+            { throw new COMException(e.GetType().FullName + InactivityMessage); }
             catch (Exception e)
             { throw new COMException(e.GetType().FullName + e.Message); }
         }
@@ -370,9 +368,9 @@ namespace KNmSusceBD
             catch (System.ServiceModel.FaultException e)
             { throw new COMException(e.Message); }
             catch (System.ServiceModel.CommunicationException e)
-            { throw new COMException(e.GetType().FullName + Message); }
+            { throw new COMException(e.GetType().FullName + InactivityMessage); }
             catch (TimeoutException e)
-            { throw new COMException(e.GetType().FullName + Message); }
+            { throw new COMException(e.GetType().FullName + InactivityMessage); }
             catch (Exception e)
             { throw new COMException(e.GetType().FullName + e.Message); }
         }
@@ -386,9 +384,9 @@ namespace KNmSusceBD
             catch (System.ServiceModel.FaultException e)
             { throw new COMException(e.Message); }
             catch (System.ServiceModel.CommunicationException e)
-            { throw new COMException(e.GetType().FullName + "  " + Message); }
+            { throw new COMException(e.GetType().FullName + "  " + InactivityMessage); }
             catch (TimeoutException e)
-            { throw new COMException(e.GetType().FullName + "  " + Message); }
+            { throw new COMException(e.GetType().FullName + "  " + InactivityMessage); }
             catch (Exception e)
             { throw new COMException(e.GetType().FullName + "  " + e.Message); }
 
@@ -403,9 +401,9 @@ namespace KNmSusceBD
             catch (System.ServiceModel.FaultException e)
             { throw new COMException(e.Message); }
             catch (System.ServiceModel.CommunicationException e)
-            { throw new COMException(e.GetType().FullName + "  " + Message); }
+            { throw new COMException(e.GetType().FullName + "  " + InactivityMessage); }
             catch (TimeoutException e)
-            { throw new COMException(e.GetType().FullName + "  " + Message); }
+            { throw new COMException(e.GetType().FullName + "  " + InactivityMessage); }
             catch (Exception e)
             { throw new COMException(e.GetType().FullName + "  " + e.Message); }
         }
@@ -423,9 +421,9 @@ namespace KNmSusceBD
             catch (System.ServiceModel.FaultException e)
             { throw new COMException(e.Message); }
             catch (System.ServiceModel.CommunicationException e)
-            { throw new COMException(e.GetType().FullName + "  " + Message); }
+            { throw new COMException(e.GetType().FullName + "  " + InactivityMessage); }
             catch (TimeoutException e)
-            { throw new COMException(e.GetType().FullName + "  " + Message); }
+            { throw new COMException(e.GetType().FullName + "  " + InactivityMessage); }
             catch (Exception e)
             { throw new COMException(e.GetType().FullName + "  " + e.Message); }
 
@@ -442,9 +440,9 @@ namespace KNmSusceBD
             catch (System.ServiceModel.FaultException e)
             { throw new COMException(e.Message); }
             catch (System.ServiceModel.CommunicationException e)
-            { throw new COMException(e.GetType().FullName + "  " + Message); }
+            { throw new COMException(e.GetType().FullName + "  " + InactivityMessage); }
             catch (TimeoutException e)
-            { throw new COMException(e.GetType().FullName + "  " + Message); }
+            { throw new COMException(e.GetType().FullName + "  " + InactivityMessage); }
             catch (Exception e)
             { throw new COMException(e.GetType().FullName + "  " + e.Message); }
 
@@ -460,9 +458,9 @@ namespace KNmSusceBD
             catch (System.ServiceModel.FaultException e)
             { throw new COMException(e.Message); }
             catch (System.ServiceModel.CommunicationException e)
-            { throw new COMException(e.GetType().FullName + "  " + Message); }
+            { throw new COMException(e.GetType().FullName + "  " + InactivityMessage); }
             catch (TimeoutException e)
-            { throw new COMException(e.GetType().FullName + "  " + Message); }
+            { throw new COMException(e.GetType().FullName + "  " + InactivityMessage); }
             catch (Exception e)
             { throw new COMException(e.GetType().FullName + "  " + e.Message); }
         }
