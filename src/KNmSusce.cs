@@ -592,7 +592,7 @@ namespace KNmSusceBD
                 if (((IClientChannel)com).State == CommunicationState.Faulted)
                     ((IClientChannel)com).Abort();
                 else
-                    ((ICommunicationObject)((IClientChannel)com)).Close();
+                    ((IClientChannel)com).Close();
             }
         }
 
